@@ -3,7 +3,7 @@ using System;
 namespace ElreNex.Common.Payment
 {
     /// <summary>
-    /// Carries only a message; nothing shown here throws it.
+    /// Thrown by WxPayData when a reply is empty or its sign is missing or wrong.
     /// </summary>
     public class WxPayException : Exception
     {
