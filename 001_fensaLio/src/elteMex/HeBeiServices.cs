@@ -1,4 +1,4 @@
-using fensaLio.Common;
+using SR.Common;
 using fensaLio.Services;
 
 
