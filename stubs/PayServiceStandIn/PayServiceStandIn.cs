@@ -159,8 +159,7 @@ namespace PayServiceStandIn
                 Error(answer, "AUTH_CODE_INVALID", "授权码检验错误");
                 return;
             }
-            Order order = orders.FirstOrDefault(o => o.OutTradeNo == Field(fields, "out_trade_no"));
-            if (order != null)
+            if (orders.Any(o => o.OutTradeNo == Field(fields, "out_trade_no")))
             {
                 Error(answer, "OUT_TRADE_NO_USED", "商户订单号重复");
                 return;
