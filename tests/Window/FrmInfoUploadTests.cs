@@ -134,6 +134,22 @@ namespace Tests.Window
         }
 
         [Fact]
+        public void HeaderClickSortsTheGridAndASecondClickReverses()
+        {
+            Row("HeBei_BillUploadList", "单号", "RK002", "日期", Today, "消息类型", "in", "文件名", "k_in_0.xml", "创建时间", Today + " 08:00:00");
+            Row("HeBei_BillUploadList", "单号", "CK001", "日期", Today, "消息类型", "out", "文件名", "k_out_1.xml", "创建时间", Today + " 09:00:00");
+            Open();
+            DataGridView grid = Get<DataGridView>("dgvBillUpload");
+            MethodInfo headerClick = typeof(DataGridView).GetMethod("OnColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance);
+            var click = new DataGridViewCellMouseEventArgs(grid.Columns["单号"].Index, -1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+
+            headerClick.Invoke(grid, new object[] { click });
+            Assert.Equal(new[] { "CK001", "OLD01", "RK002" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["单号"].Value));
+            headerClick.Invoke(grid, new object[] { click });
+            Assert.Equal(new[] { "RK002", "OLD01", "CK001" }, grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells["单号"].Value));
+        }
+
+        [Fact]
         public void StockInAndOutUploadWriteFilesAndRecords()
         {
             Bill("RK001", "010101", "W1", "C1");

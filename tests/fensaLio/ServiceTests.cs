@@ -109,6 +109,13 @@ namespace Tests.fensaLio
         }
 
         [Fact]
+        public void PinyinInitialsCoverBothGB2312Levels()
+        {
+            Assert.Equal(new[] { "HBS", "ZZS", "GCQ", "JXX", "HHS", "LX" },
+                new[] { "河北省", "涿州市", "藁城区", "井陉县", "黄骅市", "蠡县" }.Select(SR.Common.Common.GetPym));
+        }
+
+        [Fact]
         public void AreaCatalogue()
         {
             var service = new HeBei_AreaService();
