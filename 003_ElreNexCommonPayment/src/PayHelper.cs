@@ -151,14 +151,22 @@ namespace ElreNex.Common.Payment
                 return json;
             }
 
-            // The returned url can be empty or the call can throw if the service reply lacks
-            // code_url; success is set to "True" regardless once the call returns.
+            // A failure reply (no code_url) comes back as a WxPayException carrying the service's
+            // message.
             if (this.CommonValidate("扫码支付", result))
             {
-                url = this.defaultLogic.NativePay_GetPayUrl(device_info, out_trade_no, goodsDetail, product_id, body, total_fee);
-                result.success = "True";
-                result.message = "生成二维码成功!";
-                result.returnData = url;
+                try
+                {
+                    url = this.defaultLogic.NativePay_GetPayUrl(device_info, out_trade_no, goodsDetail, product_id, body, total_fee);
+                    result.success = "True";
+                    result.message = "生成二维码成功!";
+                    result.returnData = url;
+                }
+                catch (WxPayException ex)
+                {
+                    result.success = "False";
+                    result.message = string.Format("扫码支付错误! \r{0}", ex.Message);
+                }
             }
             #endregion
             return JsonConvert.SerializeObject(result);
@@ -271,9 +279,8 @@ namespace ElreNex.Common.Payment
                 else
                 {
                     result.success = "False";
-                    // Reads err_code and err_code_des straight from the reply; their presence on a
-                    // failure reply is assumed by this line.
-                    result.message = string.Format("查询订单错误! \r错误代码:{0} \r错误描述:{1}", queryResult.GetValue("err_code").ToString(), queryResult.GetValue("err_code_des").ToString());
+                    // A return_code FAIL reply has no err_code: its return_msg is the description.
+                    result.message = string.Format("查询订单错误! \r错误代码:{0} \r错误描述:{1}", queryResult.GetValue("err_code"), queryResult.GetValue(queryResult.IsSet("err_code_des") ? "err_code_des" : "return_msg"));
                 }
             }
             #endregion
@@ -319,7 +326,7 @@ namespace ElreNex.Common.Payment
                 else
                 {
                     result.success = "False";
-                    result.message = string.Format("查询退款错误! \r错误代码:{0} \r错误描述:{1}", queryResult.GetValue("err_code").ToString(), queryResult.GetValue("err_code_des").ToString());
+                    result.message = string.Format("查询退款错误! \r错误代码:{0} \r错误描述:{1}", queryResult.GetValue("err_code"), queryResult.GetValue(queryResult.IsSet("err_code_des") ? "err_code_des" : "return_msg"));
                 }
             }
             #endregion

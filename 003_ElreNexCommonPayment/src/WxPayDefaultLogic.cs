@@ -104,9 +104,7 @@ namespace ElreNex.Common.Payment
             }
             if (!string.IsNullOrEmpty(goodsDetail))
             {
-                // When goodsDetail is given, an empty detail field is sent; its content is never
-                // forwarded.
-                data.SetValue("detail", "");
+                data.SetValue("detail", goodsDetail);
             }
             // The sign must be set last, after every other field, because MakeSign covers the
             // fields present at that moment.
@@ -170,7 +168,7 @@ namespace ElreNex.Common.Payment
 		    while (retryCount-- > 0)
 		    {		
 			    int succCode = 0;
-			    // succCode: 1 paid, 2 still pending or unknown, 0 order not found.
+			    // succCode: 1 paid, 2 still pending or unknown, 0 order not found or ended unpaid.
 			    WxPayData queryResult = this.Query(local_out_trade_no, out succCode);
 			    if (succCode == 2)
 			    {
@@ -199,9 +197,12 @@ namespace ElreNex.Common.Payment
 			    }             
 
             }
-		    // Reached only when all retries stay pending; json is still empty, so the caller gets
-		    // an empty string instead of a JSON object.
-		    Log.Error("刷卡支付", "刷卡支付失败,正在撤销支付...");
+		    // Reached only when all retries stay pending: the buyer never confirmed the payment.
+		    Log.Error("刷卡支付", "刷卡支付失败,用户未确认支付!");
+
+            ts.success = "False";
+            ts.message = "刷卡支付失败,用户未确认支付!";
+            json = JsonConvert.SerializeObject(ts);
             return json;
         }
 
@@ -278,7 +279,7 @@ namespace ElreNex.Common.Payment
             }
             if (!string.IsNullOrEmpty(goodsDetail))
             {
-                data.SetValue("detail", "");
+                data.SetValue("detail", goodsDetail);
             }
             data.SetValue("body", body);
             data.SetValue("out_trade_no", out_trade_no);
@@ -301,8 +302,13 @@ namespace ElreNex.Common.Payment
             WxPayData result = new WxPayData();
             result.FromXml(response);
    
-            // Reads code_url without checking return_code first, so a failure reply without
-            // code_url fails here rather than returning an error.
+            // A failure reply has no code_url: its message (err_code_des, else return_msg) is thrown
+            // for PayHelper to return.
+            if (!result.IsSet("code_url"))
+            {
+                Log.Error("扫码支付", string.Format("扫码支付失败,返回信息:{0}", result.ToXml()));
+                throw new WxPayException(Convert.ToString(result.GetValue(result.IsSet("err_code_des") ? "err_code_des" : "return_msg")));
+            }
             url = result.GetValue("code_url").ToString();
             return url;
         }
@@ -478,10 +484,13 @@ namespace ElreNex.Common.Payment
                     succCode = 2;
                     return queryResult;
                 }
+                //订单已关闭、撤销、退款或支付失败，则直接认定失败
+                succCode = 0;
+                return queryResult;
             }
 
             //如果返回错误码为“此交易订单号不存在”则直接认定失败
-            if (queryResult.GetValue("err_code").ToString() == "ORDERNOTEXIST")
+            if (Convert.ToString(queryResult.GetValue("err_code")) == "ORDERNOTEXIST")
             {
                 succCode = 0;
             }

@@ -3,7 +3,8 @@
 // that 003_ElreNexCommonPayment makes: pay/micropay, pay/orderquery, pay/unifiedorder, secapi/pay/refund
 // and pay/refundquery. It checks each request's MD5 sign, keeps orders and refunds in memory and answers
 // signed XML. It answers unpaid: a micropay stays USERPAYING and a native order NOTPAY until a control
-// request, POST /control/pay?out_trade_no=..., marks it paid as a payer would.
+// request, POST /control/pay?out_trade_no=..., marks it paid as a payer would; POST /control/close?out_trade_no=...
+// closes it unpaid, as the service does when the payer gives up.
 // Start: mono PayServiceStandIn.exe <merchant key> [port]
 using System;
 using System.Collections.Generic;
@@ -100,11 +101,11 @@ namespace PayServiceStandIn
         private string Handle(HttpListenerRequest request)
         {
             string path = request.Url.AbsolutePath;
-            if (path == "/control/pay")
+            if (path == "/control/pay" || path == "/control/close")
             {
-                Order paid = orders.FirstOrDefault(o => o.OutTradeNo == request.QueryString["out_trade_no"]);
-                if (paid != null) paid.State = "SUCCESS";
-                return paid != null ? "OK" : "ORDERNOTEXIST";
+                Order order = orders.FirstOrDefault(o => o.OutTradeNo == request.QueryString["out_trade_no"]);
+                if (order != null) order.State = path == "/control/pay" ? "SUCCESS" : "CLOSED";
+                return order != null ? "OK" : "ORDERNOTEXIST";
             }
             Requests++;
             var fields = new Dictionary<string, string>();

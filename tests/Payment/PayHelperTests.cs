@@ -32,9 +32,20 @@ namespace Tests.Payment
             service.Dispose();
         }
 
-        private void PaidByPayer(string outTradeNo)
+        /// <summary>The payer's side, through the stand-in's control requests: "pay" or "close".</summary>
+        private void Payer(string action, string outTradeNo)
         {
-            new WebClient().UploadString(service.Url + "control/pay?out_trade_no=" + outTradeNo, "");
+            new WebClient().UploadString(service.Url + "control/" + action + "?out_trade_no=" + outTradeNo, "");
+        }
+
+        /// <summary>MicroPay while the payer, a second later, pays or closes the order.</summary>
+        private JObject MicroPayWithPayer(string action, string outTradeNo, string goodsDetail)
+        {
+            var payer = new Thread(() => { Thread.Sleep(1000); Payer(action, outTradeNo); });
+            payer.Start();
+            JObject result = Json(pay.MicroPay("POS1", "127.0.0.1", outTradeNo, "134567890123456789", goodsDetail, "感冒灵", 100));
+            payer.Join();
+            return result;
         }
 
         private static JObject Json(string json)
@@ -50,13 +61,53 @@ namespace Tests.Payment
         [Fact]
         public void MicroPayWaitsForThePayer()
         {
-            var payer = new Thread(() => { Thread.Sleep(1000); PaidByPayer("MP001"); });
-            payer.Start();
-            JObject result = Json(pay.MicroPay("POS1", "127.0.0.1", "MP001", "134567890123456789", null, "感冒灵", 100));
-            payer.Join();
+            JObject result = MicroPayWithPayer("pay", "MP001", null);
 
             Assert.Equal("True", (string)result["success"]);
             Assert.Contains("<trade_state>SUCCESS</trade_state>", (string)result["message"]);
+        }
+
+        [Fact]
+        public void MicroPayNeverConfirmedAnswersFalse()
+        {
+            JObject result = Json(pay.MicroPay("POS1", "127.0.0.1", "MP004", "134567890123456789", null, "感冒灵", 100));
+
+            Assert.Equal("False", (string)result["success"]);
+            Assert.Equal("刷卡支付失败,用户未确认支付!", (string)result["message"]);
+        }
+
+        [Fact]
+        public void GoodsDetailIsSentWithBothPayments()
+        {
+            string log = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Payment.log");
+            File.Delete(log);
+            const string goods = "{\"goods_detail\":[{\"goods_id\":\"P01\",\"quantity\":1,\"price\":100}]}";
+            Assert.Equal("True", (string)MicroPayWithPayer("pay", "MP005", goods)["success"]);
+            Assert.Equal("True", (string)Json(pay.NativePay_GetPayUrl("POS1", "NP003", goods, "P01", "感冒灵", 100))["success"]);
+
+            string[] sent = File.ReadAllLines(log).Where(l => l.Contains("<detail>" + goods + "</detail>")).ToArray();
+            Assert.Contains(sent, l => l.Contains("<out_trade_no>MP005</out_trade_no>"));
+            Assert.Contains(sent, l => l.Contains("<out_trade_no>NP003</out_trade_no>"));
+        }
+
+        [Fact]
+        public void FailureRepliesAnswerFalseWithTheServiceMessage()
+        {
+            NativeOrder("NP004");
+            JObject reused = Json(pay.NativePay_GetPayUrl("POS1", "NP004", null, "P01", "感冒灵", 100));
+            Assert.Equal("False", (string)reused["success"]);
+            Assert.Contains("商户订单号重复", (string)reused["message"]);
+
+            JObject closed = MicroPayWithPayer("close", "MP006", null);
+            Assert.Equal("False", (string)closed["success"]);
+            Assert.StartsWith("刷卡支付失败,返回支付结果:", (string)closed["message"]);
+
+            HstyPayConfig.MachKey = "wrong-key";
+            foreach (string json in new[] { pay.NativePay_GetPayUrl("POS1", "NP005", null, "P01", "感冒灵", 100), pay.OrderQuery(null, "NP004"), pay.RefundQuery(null, null, "NP004", null, null) })
+            {
+                Assert.Equal("False", (string)Json(json)["success"]);
+                Assert.Contains("签名错误", (string)Json(json)["message"]);
+            }
         }
 
         [Fact]
@@ -103,7 +154,7 @@ namespace Tests.Payment
             Assert.Equal("False", (string)unpaid["success"]);
             Assert.Contains("TRADE_STATE_ERROR", (string)unpaid["returnData"]);
 
-            PaidByPayer("NP002");
+            Payer("pay", "NP002");
             JObject refund = Json(pay.Refund("POS1", null, "NP002", "R002", 100, 60));
             Assert.Equal("True", (string)refund["success"]);
 
