@@ -83,9 +83,12 @@ namespace ElreNex.Common.Data
                 {
                     string[] serconnstr = this._dbConnectionString.Split(';');
                     // Takes the value of the second ';' segment, so the database key must come
-                    // second; "Data Source=srv;Initial Catalog=db" gives "db". A string with no
-                    // ';' throws IndexOutOfRangeException.
-                    dataBase = serconnstr[1].Split('=')[1].ToString();
+                    // second; "Data Source=srv;Initial Catalog=db" gives "db". Without a second
+                    // key the name stays unknown.
+                    if (serconnstr.Length > 1 && serconnstr[1].Contains("="))
+                    {
+                        dataBase = serconnstr[1].Split('=')[1].ToString();
+                    }
                 }
                 return dataBase;
             }
@@ -120,8 +123,8 @@ namespace ElreNex.Common.Data
                 else
                 {
                     // ConnectionStrings["dbconn"] returns null when the entry is missing, so this
-                    // throws NullReferenceException, which the catch below turns into a message
-                    // box.
+                    // throws NullReferenceException, which the catch below shows in a message box
+                    // and rethrows.
                     this._dbConnectionString = ConfigurationManager.ConnectionStrings["dbconn"].ConnectionString;
                 }
                 if (!String.IsNullOrEmpty(DbConnetionString.SetProviderName))
@@ -146,9 +149,9 @@ namespace ElreNex.Common.Data
             }
             catch (Exception error)
             {
-                // Errors are shown instead of rethrown, so the instance still exists with
-                // DbFactory and DbConn null, and later calls then throw NullReferenceException.
+                // Shown, then rethrown: DbHelper is not left half built with DbFactory and DbConn null.
                 MessageBox.Show("数据接口错误->" + error.Message);
+                throw;
             }
 
         }
@@ -161,7 +164,7 @@ namespace ElreNex.Common.Data
         /// <summary>
         /// 调试模式，记录所有执行过的SQL语句到日志中
         /// </summary>
-        public bool IsDebug { get { return isDebug; } }
+        public bool IsDebug { get { return isDebug; } set { isDebug = value; } }
 
 
         /// <summary>
@@ -202,6 +205,11 @@ namespace ElreNex.Common.Data
         private IDbTransaction NewDbTrans;
 
         /// <summary>
+        /// 新连接对象的连接字符串
+        /// </summary>
+        private string NewConnectionString;
+
+        /// <summary>
         /// 新连接对象
         /// </summary>
         private IDbConnection NewDbConn;
@@ -213,8 +221,8 @@ namespace ElreNex.Common.Data
         private void Open(bool isTrans, Connection connection)
         {
             // A null connection uses the shared DbConn and DbTrans; any other uses NewDbConn and
-            // NewDbTrans, which are created once from the first Connection given and reused for
-            // later ones.
+            // NewDbTrans. NewDbConn is built again when a Connection with another connection
+            // string is given and no transaction is pending on it.
             if (connection == null)
             {
 
@@ -235,11 +243,13 @@ namespace ElreNex.Common.Data
             }
             else
             {
-                if (NewDbConn == null)
+                if (NewDbConn == null || (NewDbTrans == null && NewConnectionString != connection.ConnectionString))
                 {
+                    if (NewDbConn != null) NewDbConn.Dispose();
                     DbProviderFactory newDbFactory = DbProviderFactories.GetFactory(connection.ProviderName);
                     NewDbConn = newDbFactory.CreateConnection();
                     NewDbConn.ConnectionString = connection.ConnectionString;
+                    NewConnectionString = connection.ConnectionString;
                 }
                 if (NewDbConn.State == ConnectionState.Closed)
                 {
@@ -801,7 +811,9 @@ namespace ElreNex.Common.Data
                         command.CommandTimeout = DbConnetionString.SetCommandTimeout;
                         command.Connection = DbConn;
                         //判断是否事务处理
-                        if (isTranscation && DbTrans != null)
+                        // A pending transaction is joined even without isTranscation: the
+                        // provider refuses a command without it on that connection.
+                        if (DbTrans != null)
                         {
                             command.Transaction = DbTrans;
                         }
@@ -818,7 +830,9 @@ namespace ElreNex.Common.Data
                         command.CommandTimeout = DbConnetionString.SetCommandTimeout;
                         command.Connection = NewDbConn;
                         //判断是否事务处理
-                        if (isTranscation && NewDbTrans != null)
+                        // A pending transaction is joined even without isTranscation: the
+                        // provider refuses a command without it on that connection.
+                        if (NewDbTrans != null)
                         {
                             command.Transaction = NewDbTrans;
                         }
@@ -1282,6 +1296,8 @@ namespace ElreNex.Common.Data
                         Log.WriteDebugLog(tableName + "\r\n");
                     }
 
+                    bulk.Close();
+
                     if (conn.State != ConnectionState.Closed)
                     {
                         conn.Close();
@@ -1306,17 +1322,18 @@ namespace ElreNex.Common.Data
         /// </summary>
         public void SqlServerBulkCopyEx(Connection connection, DataTable sourceTable, string tableName, bool isTranscation)
         {
+            SqlBulkCopy bulk = null;
             try
             {
                 this.Open(isTranscation, connection);
 
-                SqlBulkCopy bulk;
                 if (connection == null)
                 {
-                    if (isTranscation && DbTrans != null)
+                    if (DbTrans != null)
                     {
-                        // CheckConstraints is set only here with a transaction; the plain
-                        // constructor uses the default options.
+                        // CheckConstraints is set only here with a transaction, also one left
+                        // pending by an earlier Ex call; the plain constructor uses the default
+                        // options.
                         bulk = new SqlBulkCopy((SqlConnection)DbConn, SqlBulkCopyOptions.CheckConstraints, (SqlTransaction)DbTrans);
                     }
                     else
@@ -1326,7 +1343,7 @@ namespace ElreNex.Common.Data
                 }
                 else
                 {
-                    if (isTranscation && NewDbTrans != null)
+                    if (NewDbTrans != null)
                     {
                         bulk = new SqlBulkCopy((SqlConnection)NewDbConn, SqlBulkCopyOptions.CheckConstraints, (SqlTransaction)NewDbTrans);
                     }
@@ -1354,6 +1371,7 @@ namespace ElreNex.Common.Data
             }
             finally
             {
+                if (bulk != null) bulk.Close();
                 //关闭数据库
                 this.Close(connection);
             }

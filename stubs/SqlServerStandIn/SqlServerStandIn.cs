@@ -4,6 +4,7 @@
 // It takes a SQL Server-shaped connection string, "Data Source=<database file>;Initial Catalog=<name>",
 // and rewrites the T-SQL that this project sends so SQLite runs it: isnull(a,b), N'...' literals,
 // Convert(type, x), getdate() and "int identity(1,1)" columns. Text inside string literals is left alone.
+// As SQL Server does, it refuses a command that lacks its connection's pending local transaction.
 // Only the members that DbHelper and the data adapters call are here.
 using System;
 using System.Collections.Generic;
@@ -51,6 +52,8 @@ namespace SqlServerStandIn
     public sealed class StandInConnection : DbConnection
     {
         internal readonly SqliteConnection Inner = new SqliteConnection();
+        /// <summary>The local transaction begun and not yet ended; as on SQL Server, every command then has to carry it.</summary>
+        internal StandInTransaction Pending;
         private string connectionString = string.Empty;
         private string dataSource = string.Empty;
         private string catalog = string.Empty;
@@ -74,13 +77,13 @@ namespace SqlServerStandIn
         public override string ServerVersion { get { return Inner.ServerVersion; } }
         public override ConnectionState State { get { return Inner.State; } }
         public override void Open() { Inner.Open(); }
-        public override void Close() { Inner.Close(); }
+        public override void Close() { Pending = null; Inner.Close(); }
         public override void ChangeDatabase(string databaseName) { throw new NotSupportedException(); }
         public override DataTable GetSchema() { return Inner.GetSchema(); }
 
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
         {
-            return new StandInTransaction(this, Inner.BeginTransaction());
+            return Pending = new StandInTransaction(this, Inner.BeginTransaction());
         }
 
         protected override DbCommand CreateDbCommand()
@@ -108,8 +111,8 @@ namespace SqlServerStandIn
 
         protected override DbConnection DbConnection { get { return connection; } }
         public override IsolationLevel IsolationLevel { get { return Inner.IsolationLevel; } }
-        public override void Commit() { Inner.Commit(); }
-        public override void Rollback() { Inner.Rollback(); }
+        public override void Commit() { Inner.Commit(); connection.Pending = null; }
+        public override void Rollback() { Inner.Rollback(); connection.Pending = null; }
     }
 
     public sealed class StandInCommand : DbCommand
@@ -158,6 +161,10 @@ namespace SqlServerStandIn
             if (CommandType == CommandType.StoredProcedure)
             {
                 throw new NotSupportedException("SQL Server stand-in: stored procedures need a real SQL Server.");
+            }
+            if (connection != null && connection.Pending != null && transaction != connection.Pending)
+            {
+                throw new InvalidOperationException("SQL Server stand-in: the command has to carry the connection's pending local transaction.");
             }
             inner.CommandText = TSql.Translate(CommandText);
             if (CommandTimeout > 0) inner.CommandTimeout = CommandTimeout;

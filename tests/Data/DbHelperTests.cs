@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using System.Linq;
 using ElreNex.Common.Data;
 using ElreNex.Common.Data.Entity;
 using Xunit;
@@ -88,6 +89,11 @@ namespace Tests.Data
             Assert.ThrowsAny<Exception>(() => db.ExecuteNonQueryEx("insert into Goods(Name) values (null)", true));
             db.Save();
             Assert.Equal(0, Count(" and Name = 'c'"));
+
+            db.ExecuteNonQueryEx("insert into Goods(Name) values ('d')", true);
+            db.ExecuteNonQueryEx("insert into Goods(Name) values ('e')", false);
+            db.Save();
+            Assert.Equal(2, Count(" and Name in ('d', 'e')"));
         }
 
         [Fact]
@@ -96,11 +102,48 @@ namespace Tests.Data
             Assert.True(DateTime.Now.Subtract(Convert.ToDateTime(db.TestConnect())).Duration() < TimeSpan.FromMinutes(1));
             Assert.Equal("dbhelper.db", db.dbServer);
             Assert.Equal("dbhelper", db.dbDataBase);
+            Assert.Equal("未知", new Connection { ConnectionString = "Data Source=one.db" }.dbDataBase);
+            DbConnetionString.SetConnectingString = "Data Source=dbhelper.db";
+            db.ResetDbConnectString();
+            Assert.Equal("未知", db.dbDataBase);
 
             TestDb.Fresh("other.db", Script + "insert into Goods(Name) values ('other');");
             Assert.Equal("other.db", db.dbServer);
             db.ExecuteNonQueryEx("insert into Goods(Name) values ('held')", false);
             Assert.Equal(2, Count(""));
+        }
+
+        [Fact]
+        public void ConfigurationErrorIsNotHiddenBehindAHalfBuiltHelper()
+        {
+            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "noprovider.config");
+            File.WriteAllText(config, "<configuration><connectionStrings><add name=\"dbconn\" connectionString=\"Data Source=x.db\" /></connectionStrings></configuration>");
+            AppDomain domain = AppDomain.CreateDomain("noprovider", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                domain.DoCallBack(FirstUseAnsweringTheMessageBox);
+                Assert.Equal("TypeInitializationException 数据接口错误->缺少数据访问连接配置！", domain.GetData("error"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void FirstUseAnsweringTheMessageBox()
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) => { foreach (var form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToList()) form.Close(); };
+            timer.Start();
+            try
+            {
+                DbHelper.Instance.ExecuteScalar("select 1");
+            }
+            catch (Exception e)
+            {
+                AppDomain.CurrentDomain.SetData("error", e.GetType().Name + " " + (e.InnerException == null ? e.Message : e.InnerException.Message));
+            }
+            timer.Stop();
         }
 
         [Fact]
@@ -116,6 +159,13 @@ namespace Tests.Data
             Assert.Equal(1L, Convert.ToInt64(db.ExecuteScalar(second, "select count(*) from Goods")));
             Assert.Equal(0, Count(""));
             Assert.NotEmpty(db.TestConnect(second));
+
+            File.Delete("third.db");
+            var third = new Connection { ConnectionString = "Data Source=third.db;Initial Catalog=Third", ProviderName = TestDb.Provider };
+            db.ExecuteNonQuery(third, Script, false);
+            db.ExecuteNonQueryEx(third, "insert into Goods(Name) values ('t')", false);
+            Assert.Equal(1L, Convert.ToInt64(db.ExecuteScalar(third, "select count(*) from Goods")));
+            Assert.Equal(1L, Convert.ToInt64(db.ExecuteScalar(second, "select count(*) from Goods")));
         }
     }
 }

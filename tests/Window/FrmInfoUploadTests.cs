@@ -206,6 +206,30 @@ namespace Tests.Window
         }
 
         [Fact]
+        public void StocktakingLinesCarryTheirTypeWithOrWithoutTheFilter()
+        {
+            Bill("PD002", "030401", "W1", null);
+            Row("Bill_PanDianDetail", "DanHao", "PD002", "HangHao", 1, "RuKuID", "R1", "ShuLiang", 2);
+            Row("Bill_PanDianDetail", "DanHao", "PD002", "HangHao", 2, "RuKuID", "R1", "ShuLiang", -3);
+            Bill("PD003", "030402", "W1", null);
+            Row("Bill_PanDianDetail", "DanHao", "PD003", "HangHao", 1, "RuKuID", "R1", "ShuLiang", -1);
+            Open();
+            Click("btnUpload4");
+
+            Func<string[]> sent = () => Files("k_").SelectMany(f => Rows(f).Select(r => Envelope(f, "MESSAGE_TYPE") + " " + string.Join(" ", new[] { "FPH", "NUM", "BILL_TYPE" }.Select(n => (string)r.Element(Ns + n))))).OrderBy(x => x).ToArray();
+            Assert.Equal(new[] { "in PD002 2 4", "out PD002 3 5", "out PD003 1 5" }, sent());
+
+            // Its in line is dropped by the filter (G2 is not mapped); its out line still goes up, under the bill's own number.
+            Bill("PD004", "030401", "W1", null);
+            Row("Bill_PanDianDetail", "DanHao", "PD004", "HangHao", 1, "RuKuID", "R2", "ShuLiang", 2);
+            Row("Bill_PanDianDetail", "DanHao", "PD004", "HangHao", 2, "RuKuID", "R1", "ShuLiang", -3);
+            Get<CheckBox>("chk_IsNoDZUpload").Checked = true;
+            Click("btnUpload4");
+            Assert.Contains("out PD004 3 5", sent());
+            Assert.Equal("已上传", Get<List<HeBei_BillUploadList>>("listBillPD").Single(b => b.单号 == "PD004").上传状态);
+        }
+
+        [Fact]
         public void CheckBoxesDecideWhichLinesGoUp()
         {
             Bill("RK001", "010101", "W1", "C1");
@@ -244,8 +268,8 @@ namespace Tests.Window
 
             BaseParams.HeBei_UploadFilePath = "";
             messages.Clear();
-            foreach (string button in new[] { "btnUpLoadAll", "btnUpload2", "btnUpload3", "btnUpload4" }) Click(button);
-            Assert.Equal(4, messages.Count(m => m.Contains("请设置接口")));
+            foreach (string button in new[] { "btnUpLoadAll", "btnUpload1", "btnUpload2", "btnUpload3", "btnUpload4" }) Click(button);
+            Assert.Equal(5, messages.Count(m => m.Contains("请设置接口")));
         }
 
         [Fact]

@@ -21,6 +21,12 @@ namespace elteMex
         {
             try
             {
+                if (string.IsNullOrEmpty(BaseParams.HeBei_QiYeBH) || string.IsNullOrEmpty(BaseParams.HeBei_QiYeMC) || string.IsNullOrEmpty(BaseParams.HeBei_UploadFilePath))
+                {
+                    TaskDialog.Show("", eTaskDialogIcon.Shield, "提示", "企业编码或企业名称或上传文件路径为空，请设置接口！", eTaskDialogButton.Ok);
+                    return;
+                }
+
                 btnSearch1_Click(null, null); //查询待上传的单据
                 // An empty upload status marks a bill not yet uploaded. The search handler reloads
                 // listBillInto first so the filter works on current rows.
@@ -58,7 +64,7 @@ namespace elteMex
                 // millisecond timestamp and the enterprise code, as in
                 // k_in_<timestamp>_<code>#1.xml.
                 listIntoTmp[t].消息ID = Guid.NewGuid().ToString();
-                listIntoTmp[t].文件名 = "k_in_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+                listIntoTmp[t].文件名 = "k_in_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
                 listIntoTmp[t].消息类型 = "in";
                 listIntoTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
                 listIntoTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -211,7 +217,7 @@ namespace elteMex
                 //出库(数据填充)
                 listOutTmp[t].版本 = "v1.0";
                 listOutTmp[t].消息ID = Guid.NewGuid().ToString();
-                listOutTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+                listOutTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
                 listOutTmp[t].消息类型 = "out";
                 listOutTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
                 listOutTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -336,13 +342,13 @@ namespace elteMex
             HeBei_BillUploadList bill = new HeBei_BillUploadList();
             // One header is built for the whole stock snapshot. Its 单号 is "0" plus a millisecond
             // timestamp and its 业务编码 is "0".
-            bill.单号 = "0" + DateTime.Now.ToString("yyyyMMddhhmmssfff");
+            bill.单号 = "0" + DateTime.Now.ToString("yyyyMMddHHmmssfff");
             bill.日期 = DateTime.Now.ToString("yyyy-MM-dd");
             bill.业务编码 = "0";
             bill.业务类型 = "库存";
             bill.版本 = "v1.0";
             bill.消息ID = Guid.NewGuid().ToString();
-            bill.文件名 = "k_init_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+            bill.文件名 = "k_init_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
             bill.消息类型 = "init";
             bill.单位编号 = BaseParams.HeBei_QiYeBH;
             bill.生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -449,6 +455,8 @@ namespace elteMex
             }
             catch (Exception ex)
             {
+                // From an upload (null sender) the error stops it, so it never runs on the old list.
+                if (sender == null) throw;
                 TaskDialog.Show("", eTaskDialogIcon.ShieldStop, "错误", ex.Message, eTaskDialogButton.Ok);
             }
         }
@@ -466,8 +474,7 @@ namespace elteMex
                     return;
                 }
 
-                // The search handler catches its own errors. A failed search shows an error and
-                // leaves listBillPD as it was before this click.
+                // A failed search throws here, so the upload stops on its error.
                 btnSearch4_Click(null, null); //查询待上传的单据
                 // Only bills whose computed status is empty, meaning no uploaded file name is
                 // joined, are sent.
@@ -498,10 +505,9 @@ namespace elteMex
             // Each stocktaking bill is split by the sign of 数量. Positive lines go up as an "in"
             // file and negative lines as an "out" file. Zero lines, including a null quantity,
             // which Convert.ToDecimal reads as 0, are never uploaded. A non-numeric quantity
-            // throws and stops the whole batch. The in file is handled first. The out file is
-            // attempted inside the in branch only when in lines were actually written. Otherwise
-            // it is attempted in the else branch, which runs only when the bill has no positive
-            // lines at all.
+            // throws and stops the whole batch. The in file is handled first, then the out file,
+            // whether or not any in lines passed the filter. In lines carry 入出库类型 4, out lines
+            // type 5 with a positive quantity, with or without the filter.
             for (int t = 0; t < listPDTmp.Count; t++)
             {
                 //获取单据表体
@@ -517,7 +523,7 @@ namespace elteMex
                     //入库(数据填充)
                     listPDTmp[t].版本 = "v1.0";
                     listPDTmp[t].消息ID = Guid.NewGuid().ToString();
-                    listPDTmp[t].文件名 = "k_in_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+                    listPDTmp[t].文件名 = "k_in_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
                     listPDTmp[t].消息类型 = "in";
                     listPDTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
                     listPDTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -573,6 +579,7 @@ namespace elteMex
                     }
                     else
                     {
+                        listPDInDetail.ForEach(m => m.入出库类型 = "4");
                         listUpDetailInActional = listPDInDetail;
                     }
 
@@ -580,86 +587,88 @@ namespace elteMex
                     {
                         createXML(listPDTmp[t], listUpDetailInActional);
                         HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailInActional); //保存上传盘入文件记录并更新本地单据 
+                    }
 
-                        //盘出上传
-                        if (listPDOutDetail.Count > 0)
+                    //盘出上传
+                    if (listPDOutDetail.Count > 0)
+                    {
+                        //出库(数据填充)
+                        if (listUpDetailInActional.Count > 0) listPDTmp[t].单号 = listPDTmp[t].单号 + "_1";
+                        // The same header object carries both files, so every header field is
+                        // reassigned here. When an in record was saved, the "_1" suffix appended
+                        // to 单号 just above gives the out file a bill number distinct from it;
+                        // bill "P001" goes out as "P001_1". Otherwise the out record keeps the
+                        // bill's own number, so the bill reads as uploaded.
+                        listPDTmp[t].版本 = "v1.0";
+                        listPDTmp[t].消息ID = Guid.NewGuid().ToString();
+                        listPDTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+                        listPDTmp[t].消息类型 = "out";
+                        listPDTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
+                        listPDTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                        listPDTmp[t].接受Id = "1300000000";
+                        listPDTmp[t].消息类型2 = "1";
+                        listPDTmp[t].单位名称 = BaseParams.HeBei_QiYeMC;
+
+                        //获取可上传的表体
+                        List<HeBei_BillUploadDetail> listUpDetailOutActional = new List<HeBei_BillUploadDetail>();
+
+                        if (chk_IsNoDZUpload.Checked)
                         {
-                            //出库(数据填充)
-                            listPDTmp[t].单号 = listPDTmp[t].单号 + "_1";
-                            // The same header object carries both files, so every header field is
-                            // reassigned here after the in record was saved. The "_1" suffix
-                            // appended to 单号 just above gives the out file a bill number distinct
-                            // from the in record; bill "P001" goes out as "P001_1".
-                            listPDTmp[t].版本 = "v1.0";
-                            listPDTmp[t].消息ID = Guid.NewGuid().ToString();
-                            listPDTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
-                            listPDTmp[t].消息类型 = "out";
-                            listPDTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
-                            listPDTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                            listPDTmp[t].接受Id = "1300000000";
-                            listPDTmp[t].消息类型2 = "1";
-                            listPDTmp[t].单位名称 = BaseParams.HeBei_QiYeMC;
-
-                            //获取可上传的表体
-                            List<HeBei_BillUploadDetail> listUpDetailOutActional = new List<HeBei_BillUploadDetail>();
-
-                            if (chk_IsNoDZUpload.Checked)
+                            for (int dd = 0; dd < listPDOutDetail.Count; dd++)
                             {
-                                for (int dd = 0; dd < listPDOutDetail.Count; dd++)
-                                {
-                                    //入出类型
-                                    listPDOutDetail[dd].入出库类型 = "5";
-                                    //转正数
-                                    listPDOutDetail[dd].数量 = Math.Abs(Convert.ToDecimal(listPDOutDetail[dd].数量)).ToString();
+                                //入出类型
+                                listPDOutDetail[dd].入出库类型 = "5";
+                                //转正数
+                                listPDOutDetail[dd].数量 = Math.Abs(Convert.ToDecimal(listPDOutDetail[dd].数量)).ToString();
 
-                                    // Before any filtering, 入出库类型 was set to 5 and the quantity
-                                    // made positive, so "-3" becomes "3" and the direction is
-                                    // carried by type 5 rather than by the sign. These changes
-                                    // also land on lines the filter then drops.
-                                    if (!string.IsNullOrEmpty(listPDOutDetail[dd].中心品种编码))
+                                // Before any filtering, 入出库类型 was set to 5 and the quantity
+                                // made positive, so "-3" becomes "3" and the direction is
+                                // carried by type 5 rather than by the sign. These changes
+                                // also land on lines the filter then drops.
+                                if (!string.IsNullOrEmpty(listPDOutDetail[dd].中心品种编码))
+                                {
+                                    if (chk_IsNoInfoGoods.Checked)
                                     {
-                                        if (chk_IsNoInfoGoods.Checked)
+                                        if (string.IsNullOrEmpty(listPDOutDetail[dd].生产批号)) continue;
+                                        if (string.IsNullOrEmpty(listPDOutDetail[dd].有效期限))
                                         {
-                                            if (string.IsNullOrEmpty(listPDOutDetail[dd].生产批号)) continue;
-                                            if (string.IsNullOrEmpty(listPDOutDetail[dd].有效期限))
+                                            if (listPDOutDetail[dd].类型 == "中药饮片" || listPDOutDetail[dd].类型 == "中药材")
                                             {
-                                                if (listPDOutDetail[dd].类型 == "中药饮片" || listPDOutDetail[dd].类型 == "中药材")
-                                                {
-                                                    listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].生产日期;
-                                                }
+                                                listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].生产日期;
                                             }
-                                            if (string.IsNullOrEmpty(listPDOutDetail[dd].有效期限)) continue;
-                                            if (listPDOutDetail[dd].有效期限.Length == 7)
-                                            {
-                                                listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].有效期限 + "-01 00:00:00";
-                                            }
-                                            else if (listPDOutDetail[dd].有效期限.Length == 10)
-                                            {
-                                                listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].有效期限 + " 00:00:00";
-                                            }
-                                            try
-                                            {
-                                                Convert.ToDateTime(listPDOutDetail[dd].有效期限);
-                                            }
-                                            catch (Exception x)
-                                            {
-                                                continue;
-                                            }
-                                            if (string.IsNullOrEmpty(listPDOutDetail[dd].包装规格) || string.IsNullOrEmpty(listPDOutDetail[dd].计量单位)) continue;
                                         }
-                                        listUpDetailOutActional.Add(listPDOutDetail[dd]);
+                                        if (string.IsNullOrEmpty(listPDOutDetail[dd].有效期限)) continue;
+                                        if (listPDOutDetail[dd].有效期限.Length == 7)
+                                        {
+                                            listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].有效期限 + "-01 00:00:00";
+                                        }
+                                        else if (listPDOutDetail[dd].有效期限.Length == 10)
+                                        {
+                                            listPDOutDetail[dd].有效期限 = listPDOutDetail[dd].有效期限 + " 00:00:00";
+                                        }
+                                        try
+                                        {
+                                            Convert.ToDateTime(listPDOutDetail[dd].有效期限);
+                                        }
+                                        catch (Exception x)
+                                        {
+                                            continue;
+                                        }
+                                        if (string.IsNullOrEmpty(listPDOutDetail[dd].包装规格) || string.IsNullOrEmpty(listPDOutDetail[dd].计量单位)) continue;
                                     }
+                                    listUpDetailOutActional.Add(listPDOutDetail[dd]);
                                 }
                             }
-                            else
-                            {
-                                listUpDetailOutActional = listPDOutDetail;
-                            }
-                            if (listUpDetailOutActional.Count > 0)
-                            {
-                                createXML(listPDTmp[t], listUpDetailOutActional);
-                                HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActional); //保存上传盘出文件记录并更新本地单据 
-                            }
+                        }
+                        else
+                        {
+                            listPDOutDetail.ForEach(m => { m.入出库类型 = "5"; m.数量 = Math.Abs(Convert.ToDecimal(m.数量)).ToString(); });
+                            listUpDetailOutActional = listPDOutDetail;
+                        }
+                        if (listUpDetailOutActional.Count > 0)
+                        {
+                            createXML(listPDTmp[t], listUpDetailOutActional);
+                            HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActional); //保存上传盘出文件记录并更新本地单据 
                         }
                     }
                 }
@@ -668,7 +677,7 @@ namespace elteMex
                     //出库(数据填充)
                     listPDTmp[t].版本 = "v1.0";
                     listPDTmp[t].消息ID = Guid.NewGuid().ToString();
-                    listPDTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddhhmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
+                    listPDTmp[t].文件名 = "k_out_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + "_" + BaseParams.HeBei_QiYeBH + "#1.xml";
                     listPDTmp[t].消息类型 = "out";
                     listPDTmp[t].单位编号 = BaseParams.HeBei_QiYeBH;
                     listPDTmp[t].生成时间 = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
@@ -728,6 +737,7 @@ namespace elteMex
                     }
                     else
                     {
+                        listPDOutDetail.ForEach(m => { m.入出库类型 = "5"; m.数量 = Math.Abs(Convert.ToDecimal(m.数量)).ToString(); });
                         listUpDetailOutActional = listPDOutDetail;
                     }
                     if (listUpDetailOutActional.Count > 0)

@@ -403,8 +403,10 @@ namespace elteMex
             {
 
                 // The dialog is modal, so this form waits until it is closed.
-                DlgJieKouSetting dlg = new DlgJieKouSetting();
-                dlg.ShowDialog();
+                using (DlgJieKouSetting dlg = new DlgJieKouSetting())
+                {
+                    dlg.ShowDialog();
+                }
             }
             catch (Exception ex)
             {
@@ -445,6 +447,8 @@ namespace elteMex
             }
             catch (Exception ex)
             {
+                // From an upload (null sender) the error stops it, so it never runs on the old list.
+                if (sender == null) throw;
                 TaskDialog.Show("", eTaskDialogIcon.Stop, "错误", ex.Message, eTaskDialogButton.OkCancel);
             }
         }
@@ -477,6 +481,8 @@ namespace elteMex
             }
             catch (Exception ex)
             {
+                // From an upload (null sender) the error stops it, so it never runs on the old list.
+                if (sender == null) throw;
                 TaskDialog.Show("", eTaskDialogIcon.Stop, "错误", ex.Message, eTaskDialogButton.OkCancel);
             }
         }
@@ -496,6 +502,8 @@ namespace elteMex
             }
             catch (Exception ex)
             {
+                // From an upload (null sender) the error stops it, so it never runs on the old list.
+                if (sender == null) throw;
                 TaskDialog.Show("", eTaskDialogIcon.Stop, "错误", ex.Message, eTaskDialogButton.OkCancel);
             }
         }

@@ -76,9 +76,12 @@ namespace ElreNex.Common.Data.Entity
                 if (!string.IsNullOrEmpty(this._connectionstring))
                 {
                     string[] serconnstr = this._connectionstring.Split(';');
-                    // The database key must be the second segment; a string with no ';' throws
-                    // IndexOutOfRangeException.
-                    dataBase = serconnstr[1].Split('=')[1].ToString();
+                    // The database key must be the second segment; without one the name stays
+                    // unknown.
+                    if (serconnstr.Length > 1 && serconnstr[1].Contains("="))
+                    {
+                        dataBase = serconnstr[1].Split('=')[1].ToString();
+                    }
                 }
                 return dataBase;
             }
