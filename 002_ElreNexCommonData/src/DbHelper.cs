@@ -205,7 +205,8 @@ namespace ElreNex.Common.Data
         private IDbTransaction NewDbTrans;
 
         /// <summary>
-        /// 新连接对象的连接字符串
+        /// 新连接对象的连接字符串; kept apart from NewDbConn.ConnectionString, which SqlConnection
+        /// returns without the password once it has been opened.
         /// </summary>
         private string NewConnectionString;
 
