@@ -1,6 +1,6 @@
 // STAND-IN for DevComponents DotNetBar, a commercial control suite that no registry here serves.
 // Each type is a thin subclass of the Windows Forms control it stands for, with only the members that
-// 001_fensaLio's window and its designer code use.
+// the elteMex window and its designer code use.
 using System.Windows.Forms;
 using DevComponents.Editors;
 

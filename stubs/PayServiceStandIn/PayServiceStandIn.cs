@@ -1,6 +1,6 @@
 // STAND-IN for the mobile payment service (a billing service that cannot be reached here).
 // A small HTTP server on 127.0.0.1 (HttpListener), started with the merchant key, serving the five calls
-// that 003_ElreNexCommonPayment makes: pay/micropay, pay/orderquery, pay/unifiedorder, secapi/pay/refund
+// that ElreNex.Common.Payment makes: pay/micropay, pay/orderquery, pay/unifiedorder, secapi/pay/refund
 // and pay/refundquery. It checks each request's MD5 sign, keeps orders and refunds in memory and answers
 // signed XML. It answers unpaid: a micropay stays USERPAYING and a native order NOTPAY until a control
 // request, POST /control/pay?out_trade_no=..., marks it paid as a payer would; POST /control/close?out_trade_no=...
