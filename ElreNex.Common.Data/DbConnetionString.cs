@@ -2,15 +2,11 @@ namespace ElreNex.Common.Data
 {
     /// <summary>
     /// 设置连接信息
+    /// Static settings read by DbHelper; the connection and provider values are taken when its
+    /// single instance is built and again on ResetDbConnectString.
     /// </summary>
     public class DbConnetionString
     {
-        /// <summary>
-        /// Static settings read by DbHelper; the connection and provider values are taken when its
-        /// single instance is built and again on ResetDbConnectString.
-        /// </summary>
-        private static int _setConnectTimeout = 0;
-
         /// <summary>
         /// 设置系统数据库连接
         /// </summary>

@@ -63,7 +63,7 @@ namespace ElreNex.Common.Data
                     // Takes the text after the first '=' in the first ';' segment, so the server
                     // key must come first; for "Data Source=srv;Initial Catalog=db" this gives
                     // "srv". An empty segment or one without '=' throws IndexOutOfRangeException.
-                    dbserver = serconnstr[0].Split('=')[1].ToString();
+                    dbserver = serconnstr[0].Split('=')[1];
                 }
                 return dbserver;
 
@@ -87,7 +87,7 @@ namespace ElreNex.Common.Data
                     // key the name stays unknown.
                     if (serconnstr.Length > 1 && serconnstr[1].Contains("="))
                     {
-                        dataBase = serconnstr[1].Split('=')[1].ToString();
+                        dataBase = serconnstr[1].Split('=')[1];
                     }
                 }
                 return dataBase;

@@ -41,12 +41,10 @@ namespace ElreNex.Common.Payment
         /// <returns>查询结果</returns>
         public string MicroPay(string device_info, string spbill_create_ip, string out_trade_no, string auth_code, string goodsDetail, string body, int total_fee)
         {
-            string json = string.Empty;
-
             // Unlike the other entry points, no parameter or merchant check happens here; the
             // logic class does its own configuration checks and already returns the JSON string,
             // so it is passed through unchanged.
-            return (this.defaultLogic.MicroPay(device_info, spbill_create_ip, out_trade_no, auth_code, goodsDetail, body, total_fee));
+            return this.defaultLogic.MicroPay(device_info, spbill_create_ip, out_trade_no, auth_code, goodsDetail, body, total_fee);
         }
 
         /// <summary>

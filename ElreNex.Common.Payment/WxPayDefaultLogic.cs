@@ -70,11 +70,9 @@ namespace ElreNex.Common.Payment
             }
             #endregion
 
-            string nonce_str = string.Empty;
-            Guid g = Guid.NewGuid();
             // A GUID without hyphens gives a 32-character hex nonce, so every request is signed
             // over a fresh random value.
-            nonce_str = g.ToString().Replace("-", "");
+            string nonce_str = Guid.NewGuid().ToString().Replace("-", "");
 
             if (string.IsNullOrEmpty(out_trade_no))
             {
@@ -172,7 +170,7 @@ namespace ElreNex.Common.Payment
 			    WxPayData queryResult = this.Query(local_out_trade_no, out succCode);
 			    if (succCode == 2)
 			    {
-				    System.Threading.Thread.Sleep(2000);
+				    Thread.Sleep(2000);
                     continue;
 			    }
 			    else if (succCode == 1)
@@ -330,7 +328,7 @@ namespace ElreNex.Common.Payment
             var data = new WxPayData();
             data.SetValue("appid", Config.Wx_AppId);//公众账号ID
             data.SetValue("mch_id", Config.Wx_MCHID);//商户号
-            data.SetValue("nonce_str", System.Guid.NewGuid().ToString().Replace("-", ""));//随机字符串
+            data.SetValue("nonce_str", Guid.NewGuid().ToString().Replace("-", ""));//随机字符串
             if (!string.IsNullOrEmpty(device_info))
             {
                 data.SetValue("device_info", device_info);

@@ -39,8 +39,7 @@ namespace elteMex
         /// </summary>
         public static void DataGridAddColumn(DataGridView dgv, string name, string text, int width, bool IsReadOnly,int size)
         {
-            DataGridViewTextBoxColumn newColumn = null;
-            newColumn = new DataGridViewTextBoxColumn();
+            DataGridViewTextBoxColumn newColumn = new DataGridViewTextBoxColumn();
             newColumn.Name = name;
             // The Name and the bound property are the same. The column therefore binds only when
             // the data source has a member with exactly this name.
@@ -83,8 +82,7 @@ namespace elteMex
         /// </summary>
         public static void DataGridAddComoboxColumn(DataGridView dgv, string name, string text,int width)
         {
-            DataGridViewComboBoxColumn newColumn = null;
-            newColumn = new DataGridViewComboBoxColumn();
+            DataGridViewComboBoxColumn newColumn = new DataGridViewComboBoxColumn();
             newColumn.DataPropertyName = name;
             newColumn.HeaderText = text;
             if (width > 0)
@@ -289,7 +287,6 @@ namespace elteMex
             // deeper panels, or inside other container types, keep their current state.
             foreach (Control control in panel.Controls)
             {
-                string name = control.GetType().ToString();
                 // Text boxes are made read-only rather than disabled. This keeps their text
                 // readable and selectable. Their custom buttons are switched only while visible,
                 // so hidden buttons keep whatever Enabled value they already had.
@@ -346,7 +343,6 @@ namespace elteMex
                 {
                     foreach (Control control1 in ((GroupPanel)control).Controls)
                     {
-                        string name1 = control1.GetType().ToString();
                         if (control1 is TextBoxX)
                         {
                             ((TextBoxX)control1).ReadOnly = !isEnabled;
@@ -399,7 +395,6 @@ namespace elteMex
             // values are left as they are.
             foreach (Control control in panel.Controls)
             {
-                string name = control.GetType().ToString();
                 if (control is TextBoxX)
                 {
                     ((TextBoxX)control).Text = string.Empty;
@@ -433,7 +428,6 @@ namespace elteMex
                 {
                     foreach (Control control1 in ((GroupPanel)control).Controls)
                     {
-                        string name1 = control1.GetType().ToString();
                         if (control1 is TextBoxX)
                         {
                             ((TextBoxX)control1).Text = string.Empty;
@@ -475,7 +469,6 @@ namespace elteMex
             foreach (Object obj in bar.Items)
             {
 
-                string name = obj.GetType().ToString();
                 //设置按钮工具条可用性
                 if (obj is ButtonItem)
                 {

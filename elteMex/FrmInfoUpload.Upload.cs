@@ -567,7 +567,7 @@ namespace elteMex
                                     {
                                         Convert.ToDateTime(listPDInDetail[dd].有效期限);
                                     }
-                                    catch (Exception x)
+                                    catch (Exception)
                                     {
                                         continue;
                                     }
@@ -650,7 +650,7 @@ namespace elteMex
                                         {
                                             Convert.ToDateTime(listPDOutDetail[dd].有效期限);
                                         }
-                                        catch (Exception x)
+                                        catch (Exception)
                                         {
                                             continue;
                                         }
@@ -725,7 +725,7 @@ namespace elteMex
                                     {
                                         Convert.ToDateTime(listPDOutDetail[dd].有效期限);
                                     }
-                                    catch (Exception x)
+                                    catch (Exception)
                                     {
                                         continue;
                                     }

@@ -170,14 +170,14 @@ namespace elteMex
                 InitDgvBillOut();
                 InitDgvBillStock();
                 InitDgvBillPD();
-                dtm_Start.Value = System.DateTime.Now;
-                dtm_End.Value = System.DateTime.Now;
-                dtm_Start1.Value = System.DateTime.Now;
-                dtm_End1.Value = System.DateTime.Now;
-                dtm_Start2.Value = System.DateTime.Now;
-                dtm_End2.Value = System.DateTime.Now;
-                dtm_Start4.Value = System.DateTime.Now;
-                dtm_End4.Value = System.DateTime.Now;
+                dtm_Start.Value = DateTime.Now;
+                dtm_End.Value = DateTime.Now;
+                dtm_Start1.Value = DateTime.Now;
+                dtm_End1.Value = DateTime.Now;
+                dtm_Start2.Value = DateTime.Now;
+                dtm_End2.Value = DateTime.Now;
+                dtm_Start4.Value = DateTime.Now;
+                dtm_End4.Value = DateTime.Now;
 
                 // The date pickers are set to today before this call, so the first listing covers
                 // today's records only.
@@ -349,7 +349,7 @@ namespace elteMex
                 List<HeBei_BillUploadList> list;
                 // Only today's rows with JiZhangBZ=2 and these business codes are uploaded. This
                 // is the same filter the stock-in tab uses.
-                string whereStr1 = " and t1.RiQi>='" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.RiQi <='" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.JiZhangBZ=2 and t1.YeWuBM in ('010101','010102','030101')";
+                string whereStr1 = " and t1.RiQi>='" + DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.RiQi <='" + DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.JiZhangBZ=2 and t1.YeWuBM in ('010101','010102','030101')";
                 // isnull makes a null ShiFouCS count as 0, so only rows with a non-zero ShiFouCS
                 // are excluded.
                 whereStr1 += " and isnull(t4.ShiFouCS,0)=0";
@@ -363,7 +363,7 @@ namespace elteMex
                 if (list.Count > 0)
                     inUpload(list);
                 // Same filter as the stock-out tab, restricted to today's rows.
-                string whereStr2 = " and t1.RiQi>='" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.RiQi <='" + System.DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.JiZhangBZ=2 and t1.YeWuBM in ('020201','020202','030201')";
+                string whereStr2 = " and t1.RiQi>='" + DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.RiQi <='" + DateTime.Now.ToString("yyyy-MM-dd") + "' and t1.JiZhangBZ=2 and t1.YeWuBM in ('020201','020202','030201')";
                 whereStr2 += " and isnull(t4.ShiFouCS,0)=0";
                 whereStr2 += " and case when isnull(t3.文件名,'')='' then '' else '已上传' end=''";
                 list = HeBeiServices.Instance.HeBei_BillUploadList.GetOutList(whereStr2);

@@ -57,7 +57,7 @@ namespace ElreNex.Common.Data.Entity
                     string[] serconnstr = this._connectionstring.Split(';');
                     // Same parsing as DbHelper.dbServer: the server key must be the first ';'
                     // segment, and a segment without '=' throws IndexOutOfRangeException.
-                    dbserver = serconnstr[0].Split('=')[1].ToString();
+                    dbserver = serconnstr[0].Split('=')[1];
                 }
                 return dbserver;
 
@@ -80,7 +80,7 @@ namespace ElreNex.Common.Data.Entity
                     // unknown.
                     if (serconnstr.Length > 1 && serconnstr[1].Contains("="))
                     {
-                        dataBase = serconnstr[1].Split('=')[1].ToString();
+                        dataBase = serconnstr[1].Split('=')[1];
                     }
                 }
                 return dataBase;

@@ -61,7 +61,7 @@ namespace fensaLio.Services
         /// </summary>
         /// <param name="where">条件</param>
         /// <returns></returns>
-        public System.Collections.Generic.List<fensaLio.Models.HeBei_Goods> GetGoodsList(string where)
+        public List<HeBei_Goods> GetGoodsList(string where)
         {
             string sql = "select t2.YaoPinLB as 商品类别,t2.Code as 商品编码,t2.TongYongMC as 通用名称,t2.JiXing as 剂型,t2.GuiGe as 规格,t2.ShengChanCS as 生产企业,t2.PiZhunWH as 批准文号,t2.CreateUserName as 创建人,t2.CreateTime as 创建时间 from Base_Goods t2 where 1=1 " + where;
             return base.QueryList(sql);
