@@ -80,7 +80,7 @@ namespace elteMex
         /// Unlike the text column, this column gets no Name, so it can only be reached by index or
         /// by DataPropertyName. Its items must be bound separately by the caller.
         /// </summary>
-        public static void DataGridAddComoboxColumn(DataGridView dgv, string name, string text,int width)
+        public static void DataGridAddComboBoxColumn(DataGridView dgv, string name, string text,int width)
         {
             DataGridViewComboBoxColumn newColumn = new DataGridViewComboBoxColumn();
             newColumn.DataPropertyName = name;

@@ -91,7 +91,7 @@ namespace elteMex
                 }
 
                 //获取可上传的表体
-                List<HeBei_BillUploadDetail> listUpDetailActional = new List<HeBei_BillUploadDetail>();
+                List<HeBei_BillUploadDetail> listUpDetailActual = new List<HeBei_BillUploadDetail>();
 
                 if (chk_IsNoDZUpload.Checked)
                 {
@@ -145,25 +145,25 @@ namespace elteMex
                                 // line to be kept.
                                 if (string.IsNullOrEmpty(listDetail[dd].包装规格) || string.IsNullOrEmpty(listDetail[dd].计量单位)) continue;
                             }
-                            listUpDetailActional.Add(listDetail[dd]);
+                            listUpDetailActual.Add(listDetail[dd]);
                         }
                     }
                 }
                 else
                 {
                     // The detail list itself becomes the upload set, not a copy.
-                    listUpDetailActional = listDetail;
+                    listUpDetailActual = listDetail;
                 }
 
                 // A bill whose lines were all filtered out gets neither an XML file nor an upload
                 // record.
-                if (listUpDetailActional.Count > 0)
+                if (listUpDetailActual.Count > 0)
                 {
                     // The XML file is written before the record is saved. If createXML throws,
                     // nothing is recorded for this bill and the loop stops, while bills handled
                     // earlier keep their files and records.
-                    createXML(listIntoTmp[t], listUpDetailActional);
-                    HeBeiServices.Instance.HeBei_BillUploadList.Insert(listIntoTmp[t], listUpDetailActional); //保存上传入库文件记录并更新本地单据 
+                    createXML(listIntoTmp[t], listUpDetailActual);
+                    HeBeiServices.Instance.HeBei_BillUploadList.Insert(listIntoTmp[t], listUpDetailActual); //保存上传入库文件记录并更新本地单据 
                 }
             }
         }
@@ -243,7 +243,7 @@ namespace elteMex
                 }
 
                 //获取可上传的表体
-                List<HeBei_BillUploadDetail> listUpDetailActional = new List<HeBei_BillUploadDetail>();
+                List<HeBei_BillUploadDetail> listUpDetailActual = new List<HeBei_BillUploadDetail>();
 
                 if (chk_IsNoDZUpload.Checked)
                 {
@@ -280,19 +280,19 @@ namespace elteMex
                                 }
                                 if (string.IsNullOrEmpty(listDetail[dd].包装规格) || string.IsNullOrEmpty(listDetail[dd].计量单位)) continue;
                             }
-                            listUpDetailActional.Add(listDetail[dd]);
+                            listUpDetailActual.Add(listDetail[dd]);
                         }
                     }
                 }
                 else
                 {
-                    listUpDetailActional = listDetail;
+                    listUpDetailActual = listDetail;
                 }
 
-                if (listUpDetailActional.Count > 0)
+                if (listUpDetailActual.Count > 0)
                 {
-                    createXML(listOutTmp[t], listUpDetailActional);
-                    HeBeiServices.Instance.HeBei_BillUploadList.Insert(listOutTmp[t], listUpDetailActional); //保存上传出库文件记录并更新本地单据 
+                    createXML(listOutTmp[t], listUpDetailActual);
+                    HeBeiServices.Instance.HeBei_BillUploadList.Insert(listOutTmp[t], listUpDetailActual); //保存上传出库文件记录并更新本地单据 
                 }
             }
         }
@@ -357,7 +357,7 @@ namespace elteMex
             bill.单位名称 = BaseParams.HeBei_QiYeMC;
 
             //获取可上传的表体
-            List<HeBei_BillUploadDetail> listUpDetailActional = new List<HeBei_BillUploadDetail>();
+            List<HeBei_BillUploadDetail> listUpDetailActual = new List<HeBei_BillUploadDetail>();
 
             for (int dd = 0; dd < list.Count; dd++)
             {
@@ -397,22 +397,22 @@ namespace elteMex
                             }
                             if (string.IsNullOrEmpty(list[dd].包装规格) || string.IsNullOrEmpty(list[dd].计量单位)) continue;
                         }
-                        listUpDetailActional.Add(list[dd]);
+                        listUpDetailActual.Add(list[dd]);
                     }
                 }
                 else
                 {
                     // With the first box unchecked, the input list itself becomes the upload set,
                     // not a copy.
-                    listUpDetailActional = list;
+                    listUpDetailActual = list;
                 }
             }
 
             // Nothing is written or recorded when no row passes the filter.
-            if (listUpDetailActional.Count <= 0) return;
+            if (listUpDetailActual.Count <= 0) return;
 
-            createXMLStock(bill, listUpDetailActional);
-            HeBeiServices.Instance.HeBei_BillUploadList.Insert(bill, listUpDetailActional); //保存上传库存文件记录
+            createXMLStock(bill, listUpDetailActual);
+            HeBeiServices.Instance.HeBei_BillUploadList.Insert(bill, listUpDetailActual); //保存上传库存文件记录
         }
 
         #endregion
@@ -532,7 +532,7 @@ namespace elteMex
                     listPDTmp[t].单位名称 = BaseParams.HeBei_QiYeMC;
 
                     //获取可上传的表体
-                    List<HeBei_BillUploadDetail> listUpDetailInActional = new List<HeBei_BillUploadDetail>();
+                    List<HeBei_BillUploadDetail> listUpDetailInActual = new List<HeBei_BillUploadDetail>();
 
                     if (chk_IsNoDZUpload.Checked)
                     {
@@ -573,27 +573,27 @@ namespace elteMex
                                     }
                                     if (string.IsNullOrEmpty(listPDInDetail[dd].包装规格) || string.IsNullOrEmpty(listPDInDetail[dd].计量单位)) continue;
                                 }
-                                listUpDetailInActional.Add(listPDInDetail[dd]);
+                                listUpDetailInActual.Add(listPDInDetail[dd]);
                             }
                         }
                     }
                     else
                     {
                         listPDInDetail.ForEach(m => m.入出库类型 = "4");
-                        listUpDetailInActional = listPDInDetail;
+                        listUpDetailInActual = listPDInDetail;
                     }
 
-                    if (listUpDetailInActional.Count > 0)
+                    if (listUpDetailInActual.Count > 0)
                     {
-                        createXML(listPDTmp[t], listUpDetailInActional);
-                        HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailInActional); //保存上传盘入文件记录并更新本地单据 
+                        createXML(listPDTmp[t], listUpDetailInActual);
+                        HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailInActual); //保存上传盘入文件记录并更新本地单据 
                     }
 
                     //盘出上传
                     if (listPDOutDetail.Count > 0)
                     {
                         //出库(数据填充)
-                        if (listUpDetailInActional.Count > 0) listPDTmp[t].单号 = listPDTmp[t].单号 + "_1";
+                        if (listUpDetailInActual.Count > 0) listPDTmp[t].单号 = listPDTmp[t].单号 + "_1";
                         // The same header object carries both files, so every header field is
                         // reassigned here. When an in record was saved, the "_1" suffix appended
                         // to 单号 just above gives the out file a bill number distinct from it;
@@ -610,7 +610,7 @@ namespace elteMex
                         listPDTmp[t].单位名称 = BaseParams.HeBei_QiYeMC;
 
                         //获取可上传的表体
-                        List<HeBei_BillUploadDetail> listUpDetailOutActional = new List<HeBei_BillUploadDetail>();
+                        List<HeBei_BillUploadDetail> listUpDetailOutActual = new List<HeBei_BillUploadDetail>();
 
                         if (chk_IsNoDZUpload.Checked)
                         {
@@ -656,19 +656,19 @@ namespace elteMex
                                         }
                                         if (string.IsNullOrEmpty(listPDOutDetail[dd].包装规格) || string.IsNullOrEmpty(listPDOutDetail[dd].计量单位)) continue;
                                     }
-                                    listUpDetailOutActional.Add(listPDOutDetail[dd]);
+                                    listUpDetailOutActual.Add(listPDOutDetail[dd]);
                                 }
                             }
                         }
                         else
                         {
                             listPDOutDetail.ForEach(m => { m.入出库类型 = "5"; m.数量 = Math.Abs(Convert.ToDecimal(m.数量)).ToString(); });
-                            listUpDetailOutActional = listPDOutDetail;
+                            listUpDetailOutActual = listPDOutDetail;
                         }
-                        if (listUpDetailOutActional.Count > 0)
+                        if (listUpDetailOutActual.Count > 0)
                         {
-                            createXML(listPDTmp[t], listUpDetailOutActional);
-                            HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActional); //保存上传盘出文件记录并更新本地单据 
+                            createXML(listPDTmp[t], listUpDetailOutActual);
+                            HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActual); //保存上传盘出文件记录并更新本地单据 
                         }
                     }
                 }
@@ -686,7 +686,7 @@ namespace elteMex
                     listPDTmp[t].单位名称 = BaseParams.HeBei_QiYeMC;
 
                     //获取可上传的表体
-                    List<HeBei_BillUploadDetail> listUpDetailOutActional = new List<HeBei_BillUploadDetail>();
+                    List<HeBei_BillUploadDetail> listUpDetailOutActual = new List<HeBei_BillUploadDetail>();
 
                     if (chk_IsNoDZUpload.Checked)
                     {
@@ -731,19 +731,19 @@ namespace elteMex
                                     }
                                     if (string.IsNullOrEmpty(listPDOutDetail[dd].包装规格) || string.IsNullOrEmpty(listPDOutDetail[dd].计量单位)) continue;
                                 }
-                                listUpDetailOutActional.Add(listPDOutDetail[dd]);
+                                listUpDetailOutActual.Add(listPDOutDetail[dd]);
                             }
                         }
                     }
                     else
                     {
                         listPDOutDetail.ForEach(m => { m.入出库类型 = "5"; m.数量 = Math.Abs(Convert.ToDecimal(m.数量)).ToString(); });
-                        listUpDetailOutActional = listPDOutDetail;
+                        listUpDetailOutActual = listPDOutDetail;
                     }
-                    if (listUpDetailOutActional.Count > 0)
+                    if (listUpDetailOutActual.Count > 0)
                     {
-                        createXML(listPDTmp[t], listUpDetailOutActional);
-                        HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActional); //保存上传盘出文件记录并更新本地单据 
+                        createXML(listPDTmp[t], listUpDetailOutActual);
+                        HeBeiServices.Instance.HeBei_BillUploadList.Insert(listPDTmp[t], listUpDetailOutActual); //保存上传盘出文件记录并更新本地单据 
                     }
                 }
             }

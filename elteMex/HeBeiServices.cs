@@ -16,7 +16,7 @@ namespace elteMex
      /// check and creation in the getter can never run in two threads at once.
      /// </summary>
      private static object singleLock = new object();
-        private static HeBeiServices singelInstance = null;
+        private static HeBeiServices singleInstance = null;
         public static HeBeiServices Instance
         {
             // 为了线程安全，加锁创建
@@ -24,14 +24,14 @@ namespace elteMex
             {
                 lock (singleLock)
                 {
-                    if (singelInstance == null)
+                    if (singleInstance == null)
                     {
-                        singelInstance = new HeBeiServices();
+                        singleInstance = new HeBeiServices();
                     }
                 }
                 // The read stays outside the lock because the field is assigned only once and
                 // never set back to null.
-                return singelInstance;
+                return singleInstance;
             }
         }
 
