@@ -220,7 +220,6 @@ namespace ElreNex.Common.Payment
         {
             // Mode one makes no network call; the link is built and signed locally.
             string url = string.Empty;
-            string json = string.Empty;
 
             WxPayData data = new WxPayData();
             data.SetValue("appid", Config.Wx_AppId);
@@ -256,7 +255,6 @@ namespace ElreNex.Common.Payment
         {
             int timeOut = 6;	//超时时间
             string url = string.Empty;
-            string json = string.Empty;	//初始化返回结果
             string API = "https://api.mch.weixin.qq.com/pay/unifiedorder";  //URL
 
             WxPayData data = new WxPayData();
@@ -370,7 +368,6 @@ namespace ElreNex.Common.Payment
         public WxPayData OrderQuery(string transaction_id, string out_trade_no)
         {
             int timeOut = 6;	//超时时间
-            string json = string.Empty;
             string url = "https://api.mch.weixin.qq.com/pay/orderquery";
          
             WxPayData data = new WxPayData();
@@ -461,14 +458,9 @@ namespace ElreNex.Common.Payment
         /// <returns></returns>
         private WxPayData Query(string out_trade_no, out int succCode)
         {
-            string json = string.Empty;
-
-            spResult result = new spResult();
-            WxPayData queryResult = new WxPayData();
-
             // Queries by merchant order number only, since the transaction id is not known yet
             // during micropay.
-            queryResult = this.OrderQuery(string.Empty, out_trade_no);
+            WxPayData queryResult = this.OrderQuery(string.Empty, out_trade_no);
 
             if (queryResult.GetValue("return_code").ToString() == "SUCCESS" && queryResult.GetValue("result_code").ToString() == "SUCCESS")
             {
