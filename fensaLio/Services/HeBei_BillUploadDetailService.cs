@@ -100,7 +100,7 @@ namespace fensaLio.Services
             sql += " left join HeBei_GoodsDZ t5 on t2.ShangPinBM=t5.商品编码 " + Environment.NewLine;
             sql += " left join Base_Goods t6 on t5.商品编码=t6.Code " + Environment.NewLine; 
 
-            sql += " where t1.RiQi>='" + DateTime.Now.ToString("yyyy-MM-01") + "' and t1.RiQi<='" + DateTime.Now.ToString("yyyy-MM-dd") + "' " + where + Environment.NewLine; ;
+            sql += " where t1.RiQi>='" + DateTime.Now.ToString("yyyy-MM-01") + "' and t1.RiQi<='" + DateTime.Now.ToString("yyyy-MM-dd") + "' " + where + Environment.NewLine;
             sql += " group by t1.JiGouBM,t1.BenFangCK,t2.ShangPinBM,t2.TongYongMC,t2.DanWei,t2.GuiGe,t2.PiHao,t2.YouXiaoQ,t3.PinYinM,t3.PiZhunWH,t5.中心品种编码,t6.YaoPinLB,t2.ShengChanRQ" + Environment.NewLine;
             sql += " having sum(t1.RuKuSL-t1.ChuKuSL)>0";
             return QueryList(sql);
