@@ -72,7 +72,7 @@ namespace ElreNex.Common.Payment
 
             // A GUID without hyphens gives a 32-character hex nonce, so every request is signed
             // over a fresh random value.
-            string nonce_str = Guid.NewGuid().ToString().Replace("-", "");
+            string nonce_str = GenerateNonceStr();
 
             if (string.IsNullOrEmpty(out_trade_no))
             {
@@ -326,7 +326,7 @@ namespace ElreNex.Common.Payment
             var data = new WxPayData();
             data.SetValue("appid", Config.Wx_AppId);//公众账号ID
             data.SetValue("mch_id", Config.Wx_MCHID);//商户号
-            data.SetValue("nonce_str", Guid.NewGuid().ToString().Replace("-", ""));//随机字符串
+            data.SetValue("nonce_str", GenerateNonceStr());//随机字符串
             if (!string.IsNullOrEmpty(device_info))
             {
                 data.SetValue("device_info", device_info);
